@@ -189,6 +189,7 @@ public class levelGeneratorFromTexture : MonoBehaviour
         // The level is marked open and its buttons are shown only after every cell has been
         // placed.
         menuManagerScr.levelOpen = true;
+        menuManagerScr.touchImage.SetActive(true);
         menuManagerScr.levelBackButton.gameObject.SetActive(true);
         menuManagerScr.levelRestartButton.gameObject.SetActive(true);
         LeanTween.alpha(menuManagerScr.levelBackButton.gameObject.GetComponent<RectTransform>(), 1f, 0.15f);
