@@ -260,7 +260,6 @@ namespace UnityEngine
         }
 
         public static readonly List<string> log = new List<string>();
-        public static readonly List<string> errors = new List<string>();
         public static readonly string[] layerNames = new[] { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" }.Concat(new string[26]).ToArray();
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -283,7 +282,6 @@ namespace UnityEngine
             awoken.Clear();
             started.Clear();
             log.Clear();
-            errors.Clear();
             loaded = false;
             frameCount = 0;
             Time.time = Time.deltaTime = 0;
@@ -393,7 +391,6 @@ namespace UnityEngine
         /// <summary>An exception from a script's callback is reported and the frame goes on.</summary>
         internal static void Error(Exception e)
         {
-            errors.Add(e.ToString());
             Console.Error.WriteLine(e);
         }
     }
