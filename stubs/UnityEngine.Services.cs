@@ -97,13 +97,9 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-
+        // No animation is drawn here, so the parameters go nowhere.
         public void SetBool(string name, bool value)
         {
-            bools[name] = value;
         }
-
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool value) && value;
     }
 }
