@@ -20,6 +20,8 @@ public static class Program
             if (line.Trim().Length == 0) continue;
             Console.WriteLine("> " + line.Trim());
             Console.Write(game.Command(line) ? game.Screen() : "unknown command: " + line.Trim() + "\n");
+            // Saved after every command, so progress outlives a program that is stopped.
+            PlayerPrefs.Save();
         }
         PlayerPrefs.Save();
         return 0;

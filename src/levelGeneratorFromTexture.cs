@@ -38,7 +38,7 @@ public class levelGeneratorFromTexture : MonoBehaviour
 
     /// <summary>
     /// Hides the intro tiles and puts back the starting scale they grow from, then resets the
-    /// counter and the layout fields that generation changed.
+    /// counter, the layout fields and the open flag that generation changed.
     /// </summary>
     public void closeLevel()
     {
@@ -49,6 +49,8 @@ public class levelGeneratorFromTexture : MonoBehaviour
         }
 
         moz = 0;
+        // The level takes no swipes until the next one has been generated.
+        menuManagerScr.levelOpen = false;
 
         width = 9;
         height = 12;

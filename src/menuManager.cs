@@ -120,8 +120,7 @@ public class menuManager : MonoBehaviour
         if(PlayerPrefs.GetInt("musicSet") == 1)
         {
             musicButton.GetComponent<Image>().sprite = musicOnSpr;
-            // Startup uses 0.3 for music on, while musicOnOffButton sets 1, so the volume differs
-            // depending on whether music was switched on this session.
+            // Music on plays at 0.3, as musicOnOffButton sets it.
             musicManager.volume = 0.3f;
         }
         else if (PlayerPrefs.GetInt("musicSet")==2)
@@ -133,7 +132,7 @@ public class menuManager : MonoBehaviour
         if (PlayerPrefs.GetInt("soundSet") == 1)
         {
             soundButton.GetComponent<Image>().sprite = soundOnSpr;
-            // Startup uses 1 for sound on, while soundOnOffButton sets 0.6.
+            // Sound on plays at 1, as soundOnOffButton sets it.
             soundManager.volume = 1f;
         }
         else if (PlayerPrefs.GetInt("soundSet") == 2)
@@ -351,6 +350,7 @@ public class menuManager : MonoBehaviour
         {
             // Once the game is finished, every button up to levelSaveNumber is shown as completed
             // with no current-level marker.
+            lastLevelText.gameObject.SetActive(false);
             for (int i = 0 ; i < PlayerPrefs.GetInt("levelSaveNumber"); i++)
             {
                 buttons[i].transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(75, 75);
@@ -390,6 +390,8 @@ public class menuManager : MonoBehaviour
                 tutorialHand1.gameObject.SetActive(false);
                 tutorialHand2.gameObject.SetActive(false);
                 tutorialHand3.gameObject.SetActive(false);
+                // The rebuilt level starts its tutorial again from the first hand.
+                tutorialCounter = 0;
             }
 
             lvGenScr.generateMozaik();
@@ -555,7 +557,7 @@ public class menuManager : MonoBehaviour
         {
             musicButton.GetComponent<Image>().sprite = musicOnSpr;
             PlayerPrefs.SetInt("musicSet", 1);
-            musicManager.volume = 1f;
+            musicManager.volume = 0.3f;
             GameAnalytics.NewProgressionEvent(GAProgressionStatus.Undefined, "MUSIC_ON");
             GameAnalytics.NewDesignEvent("Music_On");
         }
@@ -574,7 +576,7 @@ public class menuManager : MonoBehaviour
         {
             soundButton.GetComponent<Image>().sprite = soundOnSpr;
             PlayerPrefs.SetInt("soundSet", 1);
-            soundManager.volume = .6f;
+            soundManager.volume = 1f;
             GameAnalytics.NewProgressionEvent(GAProgressionStatus.Undefined, "SOUND_ON");
             GameAnalytics.NewDesignEvent("Sound_On");
         }

@@ -24,11 +24,9 @@ public class moveScript : MonoBehaviour
 
     void Update()
     {
-        // A move lasts while any tween runs on the player, the arrow and gBox waits included.
-        if (moving && !LeanTween.isTweening(player))
-        {
-            moving = false;
-        }
+        // A move lasts while any tween runs on the player, the arrow and gBox waits included,
+        // whatever a direction method has set the flag to.
+        moving = LeanTween.isTweening(player);
 
         bool takesSwipes = menuManagerScr.levelOpen && menuManagerScr.touchImage.activeInHierarchy && !moving;
         if (takesSwipes && menuManagerScr.levelNumber == 1 && menuManagerScr.tutorialCounter < 3)

@@ -41,6 +41,17 @@ public class GameTests
 
     static bool Sent(string e) => GameAnalytics.events.Contains(e);
 
+    // A swipe of two short frames, with no settling after it.
+    static void QuickSwipe(Vector3 direction)
+    {
+        Input.mousePosition = new Vector3(540, 960, 0);
+        Input.mouseHeld = true;
+        EngineLoop.Step(0.002f);
+        Input.mousePosition = new Vector3(540, 960, 0) + direction * 300;
+        Input.mouseHeld = false;
+        EngineLoop.Step(0.002f);
+    }
+
     static void AssertHoopOnPage(Game game, int page)
     {
         Assert.Equal(page / 3f, game.menu.menuScrollbar.value, 3);
@@ -71,7 +82,9 @@ public class GameTests
     [Fact]
     public void FinishedGameShowsEveryLevelDoneAtStart()
     {
-        Assert.Equal(new string('d', 80), Levels(Start(("levelSaveNumber", 80), ("gameFinish", 1))));
+        Game game = Start(("levelSaveNumber", 80), ("gameFinish", 1));
+        Assert.Equal(new string('d', 80), Levels(game));
+        Assert.False(game.menu.lastLevelText.gameObject.activeSelf);
     }
 
     [Fact]
@@ -153,6 +166,12 @@ public class GameTests
         Run(game, "swipe up");
         Assert.Equal(new[] { "#B......#", "#P....Y.#" }, game.LevelRows()[1..3]);
         Assert.Equal(1, Pref("pinkBlock"));
+        // A second swipe while the jelly still slides towards a box is not taken.
+        Run(game, "swipe right", "swipe up");
+        QuickSwipe(new Vector3(-1, 0, 0));
+        QuickSwipe(new Vector3(0, -1, 0));
+        game.Settle();
+        Assert.Equal(new[] { "#BP.....#", "#.....Y.#" }, game.LevelRows()[1..3]);
     }
 
     [Fact]
@@ -241,11 +260,20 @@ public class GameTests
         Game game = Play(1);
         Run(game, "swipe up", "tap restart");
         Assert.Equal(Map(1), game.LevelRows());
+        Assert.True(game.menu.tutorialHand1.activeSelf && !game.menu.tutorialHand2.activeSelf);
         Assert.True(Sent("progression Undefined RESTART_LEVEL 001") && Sent("design Restart_Level_001"));
         Run(game, "tap back");
         Assert.True(game.menu.menu.activeSelf);
         Assert.False(game.menu.level.activeSelf);
         Assert.True(Sent("progression Undefined BACK_LEVEL 001") && Sent("design Back_Level_001"));
+        // The level opened next takes no swipe before it is built.
+        GameObject left = game.menu.currentLevel;
+        game.buttons["lv1"].onClick.Invoke();
+        while (game.menu.currentLevel == left || game.LevelRows()[10][1] != 'P') EngineLoop.Step(0.002f);
+        for (int i = 0; i < 60; i++) EngineLoop.Step(0.002f);
+        QuickSwipe(new Vector3(0, 1, 0));
+        game.Settle();
+        Assert.Equal(Map(1), game.LevelRows());
     }
 
     [Fact]
@@ -260,8 +288,11 @@ public class GameTests
         Run(game, "tap music", "tap sound");
         Assert.Same(game.menu.musicOnSpr, game.menu.musicButton.GetComponent<Image>().sprite);
         Assert.Same(game.menu.soundOnSpr, game.menu.soundButton.GetComponent<Image>().sprite);
-        Assert.Equal((1f, 0.6f, 1, 1), (game.menu.musicManager.volume, game.menu.soundManager.volume, Pref("musicSet"), Pref("soundSet")));
+        Assert.Equal((0.3f, 1f, 1, 1), (game.menu.musicManager.volume, game.menu.soundManager.volume, Pref("musicSet"), Pref("soundSet")));
         Assert.True(Sent("design Music_On") && Sent("progression Undefined SOUND_ON"));
+        // The next start gives the same volumes back.
+        game = Start(("musicSet", 1), ("soundSet", 1));
+        Assert.Equal((0.3f, 1f), (game.menu.musicManager.volume, game.menu.soundManager.volume));
     }
 
     [Fact]
@@ -322,5 +353,34 @@ public class GameTests
             return IronSource.Agent.interstitialsShown;
         }).ToArray();
         Assert.Equal(new[] { 0, 1, 1, 2, 2 }, shownAt);
+    }
+
+    // Standard input that is cut off, as when the start program is stopped, after its lines.
+    class StoppedAfter : StringReader
+    {
+        public StoppedAfter(string lines) : base(lines) { }
+
+        public override string ReadLine() => base.ReadLine() ?? throw new OperationCanceledException();
+    }
+
+    [Fact]
+    public void StartProgramKeepsProgressWhenStopped()
+    {
+        string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
+        TextReader input = Console.In;
+        TextWriter output = Console.Out;
+        try
+        {
+            Console.SetIn(new StoppedAfter("tap lv1\nswipe up\n"));
+            Console.SetOut(TextWriter.Null);
+            Assert.Throws<OperationCanceledException>(() => Program.Main(new[] { "--prefs", file }));
+            Assert.Contains("whiteBlock=1", File.ReadAllLines(file));
+        }
+        finally
+        {
+            Console.SetIn(input);
+            Console.SetOut(output);
+            File.Delete(file);
+        }
     }
 }
