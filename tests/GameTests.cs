@@ -219,11 +219,7 @@ public class GameTests
     {
         Game game = Play(1);
         Run(game, "swipe up", "swipe right");
-        Input.mousePosition = new Vector3(540, 960, 0);
-        Input.mouseHeld = true;
-        EngineLoop.Step(0.01f);
-        Input.mousePosition = new Vector3(540, 660, 0);
-        Input.mouseHeld = false;
+        QuickSwipe(new Vector3(0, -1, 0));
         for (int i = 0; i < 100; i++) EngineLoop.Step(0.01f);
         Assert.False(game.menu.touchImage.activeSelf);
         Run(game, "swipe left");
