@@ -54,9 +54,9 @@ public class jellyScript : MonoBehaviour
             // Steps equal the hit distance divided by the grid size, truncated. With the grid at
             // 0.495, a hit 1.98 away gives 4 steps and a 0.24 s tween; a hit closer than one cell
             // gives 0 steps and an instant move.
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
 
-            LeanTween.move(moveObject.gameObject, new Vector3(hit.collider.gameObject.transform.position.x - (DIST_GRID), moveObject.transform.position.y, 0), time * movingTime).setEase(moveTweenType);
+            LeanTween.move(moveObject.gameObject, new Vector3(hit.collider.gameObject.transform.position.x - (DIST_GRID), moveObject.transform.position.y, 0), steps * movingTime).setEase(moveTweenType);
 
             // The slide sound and the whiteBlock counter only fire when the slide covered more
             // than one cell's distance. A move against an adjacent wall is silent and not counted.
@@ -71,30 +71,30 @@ public class jellyScript : MonoBehaviour
         }
         else if(hit.collider.gameObject.tag == "finish")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
             menuManagerScr.soundManager.PlayOneShot(menuManagerScr.soundManager.GetComponent<soundManager>().kayma);
             // The win runs only after the slide tween completes, so the piece visibly reaches the
             // goal first.
-            LeanTween.move(moveObject.gameObject, hit.collider.gameObject.transform.position, time * movingTime).setEase(moveTweenType).setOnComplete(() => finishFunction());
+            LeanTween.move(moveObject.gameObject, hit.collider.gameObject.transform.position, steps * movingTime).setEase(moveTweenType).setOnComplete(() => finishFunction());
         }
         else if(hit.collider.gameObject.tag == "arrow")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
             menuManagerScr.soundManager.PlayOneShot(menuManagerScr.soundManager.GetComponent<soundManager>().kayma);
             // The mover stops on the arrow's own cell, and the turn is applied once the tween
             // ends. The hit is captured by the lambda, so the arrow object used later is the one
             // hit here.
-            LeanTween.move(moveObject.gameObject, new Vector3(hit.collider.gameObject.transform.position.x, moveObject.transform.position.y, 0), time*movingTime).setEase(moveTweenType).setOnComplete(() => arrowFunction(hit.collider.gameObject, moveObject));
+            LeanTween.move(moveObject.gameObject, new Vector3(hit.collider.gameObject.transform.position.x, moveObject.transform.position.y, 0), steps*movingTime).setEase(moveTweenType).setOnComplete(() => arrowFunction(hit.collider.gameObject, moveObject));
         }
         else if(hit.collider.gameObject.tag == "box")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
             // A box with space before it works like a wall. Only a box directly adjacent, at 0
             // cells, gets pushed.
-            if(time > 0)
+            if(steps > 0)
             {
                 menuManagerScr.soundManager.PlayOneShot(menuManagerScr.soundManager.GetComponent<soundManager>().kayma);
-                LeanTween.move(moveObject.gameObject, new Vector3(hit.collider.gameObject.transform.position.x - (DIST_GRID), moveObject.transform.position.y, 0), time * movingTime).setEase(moveTweenType);
+                LeanTween.move(moveObject.gameObject, new Vector3(hit.collider.gameObject.transform.position.x - (DIST_GRID), moveObject.transform.position.y, 0), steps * movingTime).setEase(moveTweenType);
             }
             else
             {
@@ -102,16 +102,16 @@ public class jellyScript : MonoBehaviour
                 // without hitting it, and reports what lies beyond the box instead.
                 hit.collider.gameObject.GetComponent<BoxCollider2D>().enabled = false;
                 RaycastHit2D hit2 = Physics2D.Raycast(hit.collider.transform.position, Vector2.right);
-                int time2 = (int)Mathf.Abs(hit2.distance / DIST_GRID);
+                int steps2 = (int)Mathf.Abs(hit2.distance / DIST_GRID);
                 // The box and the pusher both advance exactly one cell, whatever distance lies
                 // beyond, so a push never slides the box further than one step.
-                if(time2 > 0)
+                if(steps2 > 0)
                 {
                     menuManagerScr.soundManager.PlayOneShot(menuManagerScr.soundManager.GetComponent<soundManager>().pinkBox);
                     LeanTween.move(hit.collider.gameObject, new Vector3(hit.collider.gameObject.transform.position.x + DIST_GRID, moveObject.transform.position.y, 0), movingTime).setEase(moveTweenType);
                     LeanTween.move(moveObject.gameObject, new Vector3(moveObject.gameObject.transform.position.x + DIST_GRID, moveObject.transform.position.y, 0), movingTime).setEase(moveTweenType);
                     PlayerPrefs.SetInt("pinkBlock", PlayerPrefs.GetInt("pinkBlock") + 1);
-                }else if(time2 == 0 && hit2.collider.gameObject.tag == "arrow")
+                }else if(steps2 == 0 && hit2.collider.gameObject.tag == "arrow")
                 {
                     LeanTween.move(hit.collider.gameObject, new Vector3(hit.collider.gameObject.transform.position.x + DIST_GRID, moveObject.transform.position.y, 0), movingTime).setEase(moveTweenType);
                     LeanTween.move(moveObject.gameObject, new Vector3(moveObject.gameObject.transform.position.x + DIST_GRID, moveObject.transform.position.y, 0), movingTime).setEase(moveTweenType);
@@ -126,8 +126,8 @@ public class jellyScript : MonoBehaviour
         }
         else if(hit.collider.gameObject.tag == "gBox")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
-            LeanTween.move(moveObject.gameObject, new Vector3(hit.collider.gameObject.transform.position.x - (DIST_GRID), moveObject.transform.position.y, 0), time * movingTime).setEase(moveTweenType);
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            LeanTween.move(moveObject.gameObject, new Vector3(hit.collider.gameObject.transform.position.x - (DIST_GRID), moveObject.transform.position.y, 0), steps * movingTime).setEase(moveTweenType);
             // A zero-change scale tween is used only as a 0.5 s timer, so the gBox reacts after
             // the mover has had time to arrive. It does not depend on the slide length.
             LeanTween.scale(moveObject.gameObject, moveObject.transform.localScale, 0.01f).setDelay(0.5f).setOnComplete(() => hit.collider.gameObject.GetComponent<gBoxScript>().exp());
@@ -161,8 +161,8 @@ public class jellyScript : MonoBehaviour
         }
         if (hit.collider.gameObject.tag == "wallIn" || hit.collider.gameObject.tag == "yBox")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
-            LeanTween.move(moveObject.gameObject, new Vector3(hit.collider.gameObject.transform.position.x + (DIST_GRID), moveObject.transform.position.y, 0), time * movingTime).setEase(moveTweenType);
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            LeanTween.move(moveObject.gameObject, new Vector3(hit.collider.gameObject.transform.position.x + (DIST_GRID), moveObject.transform.position.y, 0), steps * movingTime).setEase(moveTweenType);
 
             if (hit.distance / DIST_GRID > 1)
             {
@@ -176,37 +176,37 @@ public class jellyScript : MonoBehaviour
         }
         else if (hit.collider.gameObject.tag == "finish")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
             menuManagerScr.soundManager.PlayOneShot(menuManagerScr.soundManager.GetComponent<soundManager>().kayma);
-            LeanTween.move(moveObject.gameObject, hit.collider.gameObject.transform.position, time * movingTime).setEase(moveTweenType).setOnComplete(() => finishFunction());
+            LeanTween.move(moveObject.gameObject, hit.collider.gameObject.transform.position, steps * movingTime).setEase(moveTweenType).setOnComplete(() => finishFunction());
         }
         else if (hit.collider.gameObject.tag == "arrow")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
             menuManagerScr.soundManager.PlayOneShot(menuManagerScr.soundManager.GetComponent<soundManager>().kayma);
             
-            LeanTween.move(moveObject.gameObject, new Vector3(hit.collider.gameObject.transform.position.x, moveObject.transform.position.y, 0), time * movingTime).setEase(moveTweenType).setOnComplete(() => arrowFunction(hit.collider.gameObject, moveObject));
+            LeanTween.move(moveObject.gameObject, new Vector3(hit.collider.gameObject.transform.position.x, moveObject.transform.position.y, 0), steps * movingTime).setEase(moveTweenType).setOnComplete(() => arrowFunction(hit.collider.gameObject, moveObject));
         }
         else if (hit.collider.gameObject.tag == "box")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
-            if (time > 0)
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            if (steps > 0)
             {
                 menuManagerScr.soundManager.PlayOneShot(menuManagerScr.soundManager.GetComponent<soundManager>().kayma);
-                LeanTween.move(moveObject.gameObject, new Vector3(hit.collider.gameObject.transform.position.x + DIST_GRID, moveObject.transform.position.y, 0), time * movingTime).setEase(moveTweenType);
+                LeanTween.move(moveObject.gameObject, new Vector3(hit.collider.gameObject.transform.position.x + DIST_GRID, moveObject.transform.position.y, 0), steps * movingTime).setEase(moveTweenType);
             }
             else
             {
                 hit.collider.gameObject.GetComponent<BoxCollider2D>().enabled = false;
                 RaycastHit2D hit2 = Physics2D.Raycast(hit.collider.transform.position, Vector2.left);
-                int time2 = (int)Mathf.Abs(hit2.distance / DIST_GRID);
-                if (time2 > 0)
+                int steps2 = (int)Mathf.Abs(hit2.distance / DIST_GRID);
+                if (steps2 > 0)
                 {
                     menuManagerScr.soundManager.PlayOneShot(menuManagerScr.soundManager.GetComponent<soundManager>().pinkBox);
                     LeanTween.move(hit.collider.gameObject, new Vector3(hit.collider.gameObject.transform.position.x - DIST_GRID, moveObject.transform.position.y, 0), movingTime).setEase(moveTweenType);
                     LeanTween.move(moveObject.gameObject, new Vector3(moveObject.gameObject.transform.position.x - DIST_GRID, moveObject.transform.position.y, 0), movingTime).setEase(moveTweenType);
                     PlayerPrefs.SetInt("pinkBlock", PlayerPrefs.GetInt("pinkBlock") + 1);
-                }else if(time2 == 0 && hit2.collider.gameObject.tag == "arrow")
+                }else if(steps2 == 0 && hit2.collider.gameObject.tag == "arrow")
                 {
                     LeanTween.move(hit.collider.gameObject, new Vector3(hit.collider.gameObject.transform.position.x - DIST_GRID, moveObject.transform.position.y, 0), movingTime).setEase(moveTweenType);
                     LeanTween.move(moveObject.gameObject, new Vector3(moveObject.gameObject.transform.position.x - DIST_GRID, moveObject.transform.position.y, 0), movingTime).setEase(moveTweenType);
@@ -220,8 +220,8 @@ public class jellyScript : MonoBehaviour
         }
         else if (hit.collider.gameObject.tag == "gBox")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
-            LeanTween.move(moveObject.gameObject, new Vector3(hit.collider.gameObject.transform.position.x + (DIST_GRID), moveObject.transform.position.y, 0), time * movingTime).setEase(moveTweenType);
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            LeanTween.move(moveObject.gameObject, new Vector3(hit.collider.gameObject.transform.position.x + (DIST_GRID), moveObject.transform.position.y, 0), steps * movingTime).setEase(moveTweenType);
             LeanTween.scale(moveObject.gameObject, moveObject.transform.localScale, 0.01f).setDelay(0.5f).setOnComplete(() => hit.collider.gameObject.GetComponent<gBoxScript>().exp());
             if (hit.distance / DIST_GRID > 1)
             {
@@ -251,9 +251,9 @@ public class jellyScript : MonoBehaviour
         }
         if (hit.collider.gameObject.tag == "wallIn" || hit.collider.gameObject.tag == "yBox")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
 
-            LeanTween.move(moveObject.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y - (DIST_GRID), 0), time * movingTime).setEase(moveTweenType);
+            LeanTween.move(moveObject.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y - (DIST_GRID), 0), steps * movingTime).setEase(moveTweenType);
 
             if (hit.distance / DIST_GRID > 1)
             {
@@ -266,30 +266,30 @@ public class jellyScript : MonoBehaviour
         }
         else if (hit.collider.gameObject.tag == "finish")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
             menuManagerScr.soundManager.PlayOneShot(menuManagerScr.soundManager.GetComponent<soundManager>().kayma);
-            LeanTween.move(moveObject.gameObject, hit.collider.gameObject.transform.position, time * movingTime).setEase(moveTweenType).setOnComplete(() => finishFunction());
+            LeanTween.move(moveObject.gameObject, hit.collider.gameObject.transform.position, steps * movingTime).setEase(moveTweenType).setOnComplete(() => finishFunction());
         }
         else if (hit.collider.gameObject.tag == "arrow")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
             menuManagerScr.soundManager.PlayOneShot(menuManagerScr.soundManager.GetComponent<soundManager>().kayma);
-            LeanTween.move(moveObject.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y, 0), time * movingTime).setEase(moveTweenType).setOnComplete(() => arrowFunction(hit.collider.gameObject, moveObject));
+            LeanTween.move(moveObject.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y, 0), steps * movingTime).setEase(moveTweenType).setOnComplete(() => arrowFunction(hit.collider.gameObject, moveObject));
         }
         else if (hit.collider.gameObject.tag == "box")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
-            if (time > 0)
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            if (steps > 0)
             {
                 menuManagerScr.soundManager.PlayOneShot(menuManagerScr.soundManager.GetComponent<soundManager>().kayma);
-                LeanTween.move(moveObject.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y - (DIST_GRID), 0), time * movingTime).setEase(moveTweenType);
+                LeanTween.move(moveObject.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y - (DIST_GRID), 0), steps * movingTime).setEase(moveTweenType);
             }
             else
             {
                 hit.collider.gameObject.GetComponent<BoxCollider2D>().enabled = false;
                 RaycastHit2D hit2 = Physics2D.Raycast(hit.collider.transform.position, Vector2.up);
-                int time2 = (int)Mathf.Abs(hit2.distance / DIST_GRID);
-                if (time2 > 0)
+                int steps2 = (int)Mathf.Abs(hit2.distance / DIST_GRID);
+                if (steps2 > 0)
                 {
                     menuManagerScr.soundManager.PlayOneShot(menuManagerScr.soundManager.GetComponent<soundManager>().pinkBox);
                     // Vertical pushes take the box's x from the mover, which lines the box up with
@@ -297,7 +297,7 @@ public class jellyScript : MonoBehaviour
                     LeanTween.move(hit.collider.gameObject, new Vector3(moveObject.transform.position.x , hit.collider.gameObject.transform.position.y + (DIST_GRID), 0), movingTime).setEase(moveTweenType);
                     LeanTween.move(moveObject.gameObject, new Vector3(moveObject.gameObject.transform.position.x, moveObject.transform.position.y + (DIST_GRID), 0), movingTime).setEase(moveTweenType);
                     PlayerPrefs.SetInt("pinkBlock", PlayerPrefs.GetInt("pinkBlock") + 1);
-                }else if (time2 == 0 && hit2.collider.gameObject.tag == "arrow")
+                }else if (steps2 == 0 && hit2.collider.gameObject.tag == "arrow")
                 {
                     LeanTween.move(hit.collider.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y + DIST_GRID, 0), movingTime).setEase(moveTweenType);
                     LeanTween.move(moveObject.gameObject, new Vector3(moveObject.gameObject.transform.position.x, moveObject.transform.position.y + DIST_GRID, 0), movingTime).setEase(moveTweenType);
@@ -308,8 +308,8 @@ public class jellyScript : MonoBehaviour
         }
         else if (hit.collider.gameObject.tag == "gBox")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
-            LeanTween.move(moveObject.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y - (DIST_GRID), 0), time * movingTime).setEase(moveTweenType);
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            LeanTween.move(moveObject.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y - (DIST_GRID), 0), steps * movingTime).setEase(moveTweenType);
             LeanTween.scale(moveObject.gameObject, moveObject.transform.localScale, 0.01f).setDelay(0.5f).setOnComplete(() => hit.collider.gameObject.GetComponent<gBoxScript>().exp());
             if (hit.distance / DIST_GRID > 1)
             {
@@ -340,9 +340,9 @@ public class jellyScript : MonoBehaviour
         }
         if (hit.collider.gameObject.tag == "wallIn" || hit.collider.gameObject.tag == "yBox")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
 
-            LeanTween.move(moveObject.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y + DIST_GRID, 0), time * movingTime).setEase(moveTweenType);
+            LeanTween.move(moveObject.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y + DIST_GRID, 0), steps * movingTime).setEase(moveTweenType);
 
             if (hit.distance / DIST_GRID > 1)
             {
@@ -355,36 +355,36 @@ public class jellyScript : MonoBehaviour
         }
         else if (hit.collider.gameObject.tag == "finish")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
             menuManagerScr.soundManager.PlayOneShot(menuManagerScr.soundManager.GetComponent<soundManager>().kayma);
-            LeanTween.move(moveObject.gameObject, hit.collider.gameObject.transform.position, time * movingTime).setEase(moveTweenType).setOnComplete(() => finishFunction());
+            LeanTween.move(moveObject.gameObject, hit.collider.gameObject.transform.position, steps * movingTime).setEase(moveTweenType).setOnComplete(() => finishFunction());
         }
         else if (hit.collider.gameObject.tag == "arrow")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
             menuManagerScr.soundManager.PlayOneShot(menuManagerScr.soundManager.GetComponent<soundManager>().kayma);
-            LeanTween.move(moveObject.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y , 0), time * movingTime).setEase(moveTweenType).setOnComplete(()=>arrowFunction(hit.collider.gameObject, moveObject));
+            LeanTween.move(moveObject.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y , 0), steps * movingTime).setEase(moveTweenType).setOnComplete(()=>arrowFunction(hit.collider.gameObject, moveObject));
         }
         else if(hit.collider.gameObject.tag == "box")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
-            if(time > 0)
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            if(steps > 0)
             {
                 menuManagerScr.soundManager.PlayOneShot(menuManagerScr.soundManager.GetComponent<soundManager>().kayma);
-                LeanTween.move(moveObject.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y + (DIST_GRID), 0), time * movingTime).setEase(moveTweenType);
+                LeanTween.move(moveObject.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y + (DIST_GRID), 0), steps * movingTime).setEase(moveTweenType);
             }
             else
             {
                 hit.collider.gameObject.GetComponent<BoxCollider2D>().enabled = false;
                 RaycastHit2D hit2 = Physics2D.Raycast(hit.collider.transform.position, -Vector2.up);
-                int time2 = (int)Mathf.Abs(hit2.distance / DIST_GRID);
-                if(time2 > 0)
+                int steps2 = (int)Mathf.Abs(hit2.distance / DIST_GRID);
+                if(steps2 > 0)
                 {
                     menuManagerScr.soundManager.PlayOneShot(menuManagerScr.soundManager.GetComponent<soundManager>().pinkBox);
                     LeanTween.move(hit.collider.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y - DIST_GRID, 0), movingTime).setEase(moveTweenType);
                     LeanTween.move(moveObject.gameObject, new Vector3(moveObject.gameObject.transform.position.x, moveObject.transform.position.y - DIST_GRID, 0), movingTime).setEase(moveTweenType);
                     PlayerPrefs.SetInt("pinkBlock", PlayerPrefs.GetInt("pinkBlock") + 1);
-                }else if(time2 == 0 && hit2.collider.gameObject.tag == "arrow")
+                }else if(steps2 == 0 && hit2.collider.gameObject.tag == "arrow")
                 {
                     LeanTween.move(hit.collider.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y - DIST_GRID, 0), movingTime).setEase(moveTweenType);
                     LeanTween.move(moveObject.gameObject, new Vector3(moveObject.gameObject.transform.position.x, moveObject.transform.position.y - DIST_GRID, 0), movingTime).setEase(moveTweenType);
@@ -395,8 +395,8 @@ public class jellyScript : MonoBehaviour
         }
         else if (hit.collider.gameObject.tag == "gBox")
         {
-            int time = (int)Mathf.Abs(hit.distance / DIST_GRID);
-            LeanTween.move(moveObject.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y + (DIST_GRID), 0), time * movingTime).setEase(moveTweenType);
+            int steps = (int)Mathf.Abs(hit.distance / DIST_GRID);
+            LeanTween.move(moveObject.gameObject, new Vector3(moveObject.transform.position.x, hit.collider.gameObject.transform.position.y + (DIST_GRID), 0), steps * movingTime).setEase(moveTweenType);
             LeanTween.scale(moveObject.gameObject, moveObject.transform.localScale, 0.01f).setDelay(0.5f).setOnComplete(() => hit.collider.gameObject.GetComponent<gBoxScript>().exp());
             if (hit.distance / DIST_GRID > 1)
             {
